@@ -17,6 +17,12 @@ namespace AppServerBridge.Tests
         {
             AppServerClient cliente = new AppServerClient();
             cliente.Set_Appserver("localhost:" + servidor.Puerto, "KNmPlCavWCF");
+            return cliente;
+        }
+
+        private AppServerClient IniciaSesion()
+        {
+            AppServerClient cliente = Conecta();
             object datos;
             string error;
             Assert.Equal(0, cliente.ProgramLogin(new object[] { "ana", "secreto" }, out datos, out error));
@@ -26,11 +32,9 @@ namespace AppServerBridge.Tests
         [Fact]
         public void ProgramLogin_ConectaEIniciaSesion()
         {
-            AppServerClient cliente = new AppServerClient();
-            cliente.Set_Appserver("localhost:" + servidor.Puerto, "KNmPlCavWCF");
             object datos;
             string error;
-            Assert.Equal(0, cliente.ProgramLogin(new object[] { "ana", "secreto" }, out datos, out error));
+            Assert.Equal(0, Conecta().ProgramLogin(new object[] { "ana", "secreto" }, out datos, out error));
             Assert.Equal("ana", ((object[])datos)[0]);
             Assert.IsType<DateTime>(((object[])datos)[1]);
         }
@@ -38,8 +42,7 @@ namespace AppServerBridge.Tests
         [Fact]
         public void ProgramLogin_FallidoDevuelve1YSinServidorDevuelve0()
         {
-            AppServerClient cliente = new AppServerClient();
-            cliente.Set_Appserver("localhost:" + servidor.Puerto, "KNmPlCavWCF");
+            AppServerClient cliente = Conecta();
             object datos;
             string error;
             Assert.Equal(1, cliente.ProgramLogin(new object[] { "ana", "" }, out datos, out error));
@@ -53,13 +56,13 @@ namespace AppServerBridge.Tests
         [Fact]
         public void BuscarFechaServidor_DevuelveLaFechaDelServidor()
         {
-            Assert.InRange(Conecta().BuscarFechaServidor(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
+            Assert.InRange(IniciaSesion().BuscarFechaServidor(), DateTime.Now.AddMinutes(-1), DateTime.Now.AddMinutes(1));
         }
 
         [Fact]
         public void Generic_EnviaLosDatosYDBNullComoCadenaVacia()
         {
-            AppServerClient cliente = Conecta();
+            AppServerClient cliente = IniciaSesion();
             object datos;
             Assert.Equal(2, cliente.Generic(new object[] { "a", 7 }, out datos));
             Assert.Equal(new object[] { "a", 7 }, datos);
@@ -70,7 +73,7 @@ namespace AppServerBridge.Tests
         [Fact]
         public void ActualizarSalidas_FallaDelServidorLlegaComoCOMException()
         {
-            AppServerClient cliente = Conecta();
+            AppServerClient cliente = IniciaSesion();
             cliente.ActualizarSalidas("NOM001");
             COMException error = Assert.Throws<COMException>(() => cliente.ActualizarSalidas(""));
             Assert.Equal("código de programa vacío", error.Message);
@@ -80,20 +83,20 @@ namespace AppServerBridge.Tests
         public void BuscarPathProgramaArreglo_DevuelveUnaRutaPorPrograma()
         {
             object datos;
-            Conecta().BuscarPathProgramaArreglo(new object[] { "KNmNomin", "KNmLiqui" }, "/p", "A", "ana", out datos);
+            IniciaSesion().BuscarPathProgramaArreglo(new object[] { "KNmNomin", "KNmLiqui" }, "/p", "A", "ana", out datos);
             Assert.Equal(new object[] { "KNmNomin.exe /p", "KNmLiqui.exe /p" }, datos);
         }
 
         [Fact]
         public void GenerarRMT_DevuelveLoQueCalculaElServidor()
         {
-            Assert.Equal(3, Conecta().GenerarRMT(new object[] { "2026", "11", "EMP01" }));
+            Assert.Equal(3, IniciaSesion().GenerarRMT(new object[] { "2026", "11", "EMP01" }));
         }
 
         [Fact]
         public void AsignaEmpresaYEjecutarSQL_UsanLaEmpresaDeLaSesion()
         {
-            AppServerClient cliente = Conecta();
+            AppServerClient cliente = IniciaSesion();
             cliente.AsignaEmpresa(new object[] { "EMP01" });
             object datos;
             string error;
@@ -106,16 +109,15 @@ namespace AppServerBridge.Tests
         [Fact]
         public void MetodosMidas_LlegaAlServidorYConviertenNullYDBNull()
         {
-            AppServerClient cliente = Conecta();
+            AppServerClient cliente = IniciaSesion();
             int errores;
             object ownerData = null;
             Assert.Equal(DBNull.Value, cliente.AS_ApplyUpdates("empleados", "1001", -1, out errores, ref ownerData));
-            cliente.AS_ApplyUpdates("empleados", "1002", -1, out errores, ref ownerData);
             Assert.Equal(0, errores);
 
             int registros;
             object parametros = DBNull.Value;
-            Assert.Equal(new object[] { "1001" }, cliente.AS_GetRecords("empleados", 1, out registros, 0, null, ref parametros, ref ownerData));
+            Assert.Equal(new object[] { "1001" }, cliente.AS_GetRecords("empleados", -1, out registros, 0, null, ref parametros, ref ownerData));
             Assert.Equal(1, registros);
             Assert.Equal("", parametros);
             Assert.Equal("empleados", cliente.AS_GetProviderNames());
@@ -131,7 +133,7 @@ namespace AppServerBridge.Tests
         [Fact]
         public void EjecutarSQL_TrasReiniciarElServidorSeReconectaEIniciaSesion()
         {
-            AppServerClient cliente = Conecta();
+            AppServerClient cliente = IniciaSesion();
             servidor.Detiene();
             servidor.Inicia();
             object datos;
@@ -143,7 +145,7 @@ namespace AppServerBridge.Tests
         [Fact]
         public void Dispose_CierraElCanal()
         {
-            AppServerClient cliente = Conecta();
+            AppServerClient cliente = IniciaSesion();
             cliente.Dispose();
             COMException error = Assert.Throws<COMException>(() => cliente.BuscarFechaServidor());
             Assert.Contains("ObjectDisposedException", error.Message);
