@@ -131,13 +131,15 @@ namespace AppServerBridge.Tests
         }
 
         [Fact]
-        public void EjecutarSQL_TrasReiniciarElServidorSeReconectaEIniciaSesion()
+        public void EjecutarSQL_SinServidorFallaYTrasReiniciarloSeReconectaEIniciaSesion()
         {
             AppServerClient cliente = IniciaSesion();
             servidor.Detiene();
-            servidor.Inicia();
             object datos;
             string error;
+            Exception sinServidor = Record.Exception(() => cliente.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
+            servidor.Inicia();
+            Assert.Contains("localhost", Assert.IsType<COMException>(sinServidor).Message);
             Assert.Equal(0, cliente.EjecutarSQL(new object[] { "SELECT 1" }, out datos, out error));
             Assert.Equal(new object[] { "", "SELECT 1" }, datos);
         }

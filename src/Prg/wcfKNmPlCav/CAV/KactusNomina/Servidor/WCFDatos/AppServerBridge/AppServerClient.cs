@@ -46,12 +46,11 @@ namespace AppServerBridge
                 result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return result == null ? DBNull.Value : result;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
                 InicializaServer();
 
-                result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return result == null ? DBNull.Value : result;
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
 
             }
             catch (Exception stAposible)
@@ -277,7 +276,8 @@ namespace AppServerBridge
         private void InicializaServer()
         {
             Set_Appserver(g_valueA, g_valueB);
-            if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
+            // ProgramLogin devuelve 0 con p_data_out = 0 cuando no hay comunicación con el servidor
+            if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
             {
                 throw new System.Runtime.InteropServices.COMException(g_Txterror);
 
@@ -535,16 +535,10 @@ namespace AppServerBridge
                 pDataOUT = dataOut;
                 return result; ;
             }
-            catch (TimeoutException)
+            catch (TimeoutException e)
             {
                 InicializaServer();
-                object[] dataIn = (object[])pDataIN;
-
-                object[] dataOut;
-
-                int result = com.EjecutarSQL(dataIn, out dataOut, out pStError);
-                pDataOUT = dataOut;
-                return result; ;
+                throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception mens)
             {
