@@ -10,7 +10,7 @@ namespace AppServerBridge
     [GuidAttribute("3B68569D-B0B4-4D7D-BFDB-AC5FA2621076")]
     public interface IAppServerClient
     {
-            void Set_Appserver(string valueA, string valueB);
+            void Set_Appserver(string servidor, string servicio);
  
             #region Metodos de IAppServerClient
 

@@ -53,9 +53,9 @@ namespace AppServerBridge
                 throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
 
             }
-            catch (Exception stAposible)
+            catch (Exception error)
             {
-                throw new System.Runtime.InteropServices.COMException(stAposible.GetType().FullName + stAposible.Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + error.Message);
             }
 
 
@@ -111,9 +111,9 @@ namespace AppServerBridge
                 Params = "";
                 return result;
             }
-            catch (Exception stAposible)
+            catch (Exception error)
             {
-                throw new System.Runtime.InteropServices.COMException(stAposible.GetType().FullName + stAposible.Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + error.Message);
             }
 
         }
@@ -149,9 +149,9 @@ namespace AppServerBridge
             {
                 throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
             }
-            catch (Exception stAposible)
+            catch (Exception error)
             {
-                throw new System.Runtime.InteropServices.COMException(stAposible.GetType().FullName + stAposible.Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + error.Message);
             }
 
 
@@ -178,9 +178,9 @@ namespace AppServerBridge
             {
                 throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
             }
-            catch (Exception stAposible)
+            catch (Exception error)
             {
-                throw new System.Runtime.InteropServices.COMException(stAposible.GetType().FullName + stAposible.Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + error.Message);
             }
 
 
@@ -205,9 +205,9 @@ namespace AppServerBridge
             {
                 throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
             }
-            catch (Exception stAposible)
+            catch (Exception error)
             {
-                throw new System.Runtime.InteropServices.COMException(stAposible.GetType().FullName + stAposible.Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + error.Message);
             }
 
         }
@@ -231,9 +231,9 @@ namespace AppServerBridge
             {
                 throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
             }
-            catch (Exception stAposible)
+            catch (Exception error)
             {
-                throw new System.Runtime.InteropServices.COMException(stAposible.GetType().FullName + stAposible.Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + error.Message);
             }
         }
 
@@ -255,9 +255,9 @@ namespace AppServerBridge
             {
                 throw new System.Runtime.InteropServices.COMException(e.GetType().FullName + Message);
             }
-            catch (Exception stAposible)
+            catch (Exception error)
             {
-                throw new System.Runtime.InteropServices.COMException(stAposible.GetType().FullName + stAposible.Message);
+                throw new System.Runtime.InteropServices.COMException(error.GetType().FullName + error.Message);
             }
 
 
@@ -269,13 +269,13 @@ namespace AppServerBridge
         object g_data_in = null;
         object g_data_out = null;
         string g_Txterror = "";
-        string g_valueA = "";
-        string g_valueB = "";
+        string g_servidor = "";
+        string g_servicio = "";
         #endregion 
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_servidor, g_servicio);
             // ProgramLogin devuelve 0 con p_data_out = 0 cuando no hay comunicación con el servidor
             if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1 || g_data_out is int)
             {
@@ -284,11 +284,11 @@ namespace AppServerBridge
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string servidor, string servicio)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
-            ServiceWrapper<IAppServerService> servicioCom = new ServiceWrapper<IAppServerService>(valueA, valueB);
+            g_servidor = servidor;
+            g_servicio = servicio;
+            ServiceWrapper<IAppServerService> servicioCom = new ServiceWrapper<IAppServerService>(servidor, servicio);
             com = ((IAppServerService)(servicioCom.Channel));
 
         }

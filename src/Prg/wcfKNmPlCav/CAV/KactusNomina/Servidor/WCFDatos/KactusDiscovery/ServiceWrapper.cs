@@ -8,11 +8,11 @@ namespace KactusDiscovery
         private T channel;
         #endregion
 
-        // valueA: servidor de aplicaciones como host:puerto; valueB: nombre del servicio
-        public ServiceWrapper(string valueA, string valueB)
+        // servidor: servidor de aplicaciones como host:puerto; servicio: nombre del servicio
+        public ServiceWrapper(string servidor, string servicio)
         {
             NetTcpBinding binding = new NetTcpBinding(SecurityMode.None);
-            EndpointAddress direccion = new EndpointAddress("net.tcp://" + valueA + "/" + valueB);
+            EndpointAddress direccion = new EndpointAddress("net.tcp://" + servidor + "/" + servicio);
             channel = new ChannelFactory<T>(binding, direccion).CreateChannel();
         }
 
