@@ -288,8 +288,7 @@ namespace AppServerBridge
         {
             g_servidor = servidor;
             g_servicio = servicio;
-            ServiceWrapper<IAppServerService> servicioCom = new ServiceWrapper<IAppServerService>(servidor, servicio);
-            com = ((IAppServerService)(servicioCom.Channel));
+            com = new ServiceWrapper<IAppServerService>(servidor, servicio).Channel;
 
         }
         #region Metodos de IAppServerClient
@@ -458,8 +457,7 @@ namespace AppServerBridge
             try
             {
                 object[] dataIn = (object[])pDataIN;
-                int result = com.GenerarRMT(dataIn);
-                return result;
+                return com.GenerarRMT(dataIn);
             }
             catch (FaultException e)
             {
@@ -533,7 +531,7 @@ namespace AppServerBridge
 
                 int result = com.EjecutarSQL(dataIn, out dataOut, out pStError);
                 pDataOUT = dataOut;
-                return result; ;
+                return result;
             }
             catch (TimeoutException e)
             {
